@@ -1,0 +1,10 @@
+using Crosstales.FB.Demo;
+using UnityEngine;
+
+public enum FileType
+{
+    image,
+    video,
+    image_video,
+    audio
+}

@@ -1,0 +1,43 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using UnityEngine.Networking;
+
+public class RegisterAPI : MonoBehaviour
+{
+    public void Register(WWWForm formData, Action<string, bool> eventDone)
+    {
+        var form = formData;
+        StartCoroutine(RegisterCoroutine(form, eventDone));
+    }
+
+    IEnumerator RegisterCoroutine(WWWForm form, Action<string, bool> eventDone = null)
+    {
+        var ProcessNotifHandles = ProcessNotifHandler.Instance;
+        ProcessNotifHandles.ActivePanel("Register");
+
+        bool isSuccess = false;
+        var url = StaticUrl.serverUrl + "/api/v1/auth/register";
+
+        using (UnityEngine.Networking.UnityWebRequest webRequest = UnityEngine.Networking.UnityWebRequest.Post(url, form))
+        {
+            yield return webRequest.SendWebRequest();
+            string responseText = webRequest.downloadHandler.text;
+
+
+            if (webRequest.isNetworkError || webRequest.isHttpError)
+            {
+                isSuccess = false;
+                Debug.Log(webRequest.downloadHandler.text);
+                Debug.Log(webRequest.error);
+            }
+            else
+            {
+                isSuccess = true;
+            }
+
+            if (eventDone != null) eventDone(responseText, isSuccess);
+        }
+        ProcessNotifHandles.Done();
+    }
+}
