@@ -32,6 +32,7 @@ public class ServerUrlHandler : MonoBehaviour
     public enum UrlType { dev, staging, prod }
     public UrlType urlType;
     public ServerUrlType serverUrlType;
+    public string configUrl = "https://config.vrcreator.example/android-vr-app.json";
 
     public static ServerUrlHandler Instance { get; private set; }
 
@@ -52,7 +53,7 @@ public class ServerUrlHandler : MonoBehaviour
     {
         string serverUrl = "";
 
-        string url = "https://config.vrcreator.example/android-vr-app.json";
+        string url = configUrl;
         using (UnityWebRequest webRequest = UnityWebRequest.Get(url))
         {
             yield return webRequest.SendWebRequest();

@@ -7,6 +7,7 @@ using UnityEngine.Networking;
 public class VideoAPI : MonoBehaviour
 {
     public static VideoAPI Instance { get; private set; }
+    public string videoApiUrl = "http://203.0.113.10";
     private void Awake()
     {
         if (Instance == null)
@@ -26,7 +27,7 @@ public class VideoAPI : MonoBehaviour
     IEnumerator PlayCoroutine(VrData.VideoSlide videoSlide, Action<VrData.VideoSlide, string, bool> eventDone = null)
     {
         bool isSuccess = false;
-        var url = "http://203.0.113.10/v1/video/?url=" + videoSlide.videoURL;
+        var url = videoApiUrl + "/v1/video/?url=" + videoSlide.videoURL;
 
         using (UnityEngine.Networking.UnityWebRequest webRequest = UnityEngine.Networking.UnityWebRequest.Get(url))
         {
