@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using VrData;
+using static VrData;
 
 public class ConfigRoomInfo : MonoBehaviour
 {

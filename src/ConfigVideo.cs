@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;
-using VrData;
+using static VrData;
 
 public class ConfigVideo : MonoBehaviour
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;
-using VrData;
+using static VrData;
 
 public class ConfigVideoPopup : MonoBehaviour
 {

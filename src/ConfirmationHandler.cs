@@ -29,11 +29,11 @@ public class ConfirmationHandler : PanelObject
    
   
 
-    public void ActivePanel(string message, System.Action yes = null, System.Action no = null, bool isYes = true)
+    public void ActivePanel(string message, System.Action yes = null, System.Action no = null, bool confirmButtonColor = true)
     {
         var rows=Mathf.CeilToInt(GetMessageRectHeight(message) / TextRowHeigth);
         overlay.SetActive(true);
-        if (isYes)
+        if (confirmButtonColor)
         {
             YesEvent = yes;
             NoEvent = no;

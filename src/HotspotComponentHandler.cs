@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using VrData;
+using static VrData;
 
 public class HotspotComponentHandler : MonoBehaviour
 {
