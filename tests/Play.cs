@@ -41,6 +41,31 @@ public static class Play
         return Player.Execute(command);
     }
 
+    public static void StartMain(string configUrl = "http://127.0.0.1:9/config.json")
+    {
+        Start("{\"currentUserData\":{\"user\":\"tester\",\"token\":\"abc\"}}", configUrl);
+    }
+
+    public static string NewProject(string title = "Tour")
+    {
+        string location = Folder("projects");
+        Do("call ProjectHandler.OpenNewProject");
+        Do("set ProjectHandler.inputNewProjectTitle " + title);
+        Do("set ProjectHandler.inputNewProjectLocation " + location);
+        Do("call ProjectHandler.CreateProject");
+        return Path.Combine(location, title);
+    }
+
+    public static string Image(string name, int width = 64, int height = 32)
+    {
+        return Ffmpeg(Path.Combine(Folder("media"), name), $"-f lavfi -i color=c=blue:s={width}x{height} -frames:v 1");
+    }
+
+    public static string AddScene(string file)
+    {
+        return Choose(file, "call SceneListHandler.AddScene");
+    }
+
     public static string Folder(string name)
     {
         string path = Path.Combine(Root, name + "-" + Guid.NewGuid().ToString("N").Substring(0, 6));
