@@ -203,7 +203,8 @@ namespace UnityEngine
             {
                 var field = t.GetField(path.Substring(dot + 1), Members | BindingFlags.DeclaredOnly);
                 if (field == null) continue;
-                field.SetValue(owner, field.FieldType == typeof(string) ? value : System.Convert.ChangeType(value, field.FieldType, CultureInfo.InvariantCulture));
+                Convert(value, field.FieldType, null, out object converted);
+                field.SetValue(owner, converted);
                 return null;
             }
             return "Cannot set " + path;
