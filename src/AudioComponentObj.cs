@@ -127,7 +127,7 @@ public class AudioComponentObj : MonoBehaviour
     public void RemoveAudio()
     {
         StopAudio();
-        SceneComponentHandler.Instance.RemoveAudio(audioFile.fileName);
+        SceneComponentHandler.Instance.RemoveAudio(roomAudio.url);
     }
 
     private string TimeFloatToString(float time)
