@@ -39,6 +39,15 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip) { }
 
+        void Update()
+        {
+            if (!m_IsPlaying) return;
+            time += Time.deltaTime;
+            if (time < clip.length) return;
+            if (loop) time -= clip.length;
+            else Stop();
+        }
+
         internal override string Show() =>
             clip ? $"{clip.name} ({clip.length:F1} s), {(m_IsPlaying ? "playing" : "not playing")}" : "no clip";
     }
