@@ -173,6 +173,7 @@ namespace UnityEngine
         static bool Convert(string text, Type type, Component target, out object value)
         {
             value = null;
+            if (text == "null" && !type.IsValueType && type != typeof(string)) return true;
             try
             {
                 value = text.Split('.').Aggregate((object)target, Member);

@@ -25,6 +25,7 @@ namespace UnityEngine
         public bool loop;
         public float time;
         [SerializeField] bool m_IsPlaying;
+        internal AudioClip lastOneShot;
 
         public bool isPlaying => m_IsPlaying;
 
@@ -37,7 +38,7 @@ namespace UnityEngine
             time = 0;
         }
 
-        public void PlayOneShot(AudioClip clip) { }
+        public void PlayOneShot(AudioClip clip) => lastOneShot = clip;
 
         internal override string Show() =>
             clip ? $"{clip.name} ({clip.length:F1} s), {(m_IsPlaying ? "playing" : "not playing")}" : "no clip";

@@ -43,7 +43,7 @@ namespace UnityEngine.UI
             float width = settings.generationExtents.x;
             double perLine = width > 0 ? Math.Max(1, Math.Floor(width / (settings.fontSize / 2f))) : double.PositiveInfinity;
             int lines = (str ?? "").Split('\n').Sum(line => Math.Max(1, (int)Math.Ceiling(line.Length / perLine)));
-            return lines * settings.fontSize * 1.2f;
+            return lines * (float)Math.Round(settings.fontSize * 1.2);
         }
     }
 
