@@ -85,8 +85,8 @@ public static class SceneSetup
         Add<TextVersioning>();
 
         MainHandler mainHandler = Add<MainHandler>();
-        Set(mainHandler, "sceneComponentTab", Add<ComponentTab>("sceneComponentTab", mainHandler.transform));
-        Set(mainHandler, "hotspotComponentTab", Add<ComponentTab>("hotspotComponentTab", mainHandler.transform));
+        Set(mainHandler, "sceneComponentTab", Tab("sceneComponentTab", mainHandler.transform));
+        Set(mainHandler, "hotspotComponentTab", Tab("hotspotComponentTab", mainHandler.transform));
         Set(mainHandler, "content_Edit", new List<GameObject> { Child("content_Edit", mainHandler.transform), Child("content_Edit", mainHandler.transform) });
 
         AddSceneThumbnail addSceneThumbnail = Add<AddSceneThumbnail>();
@@ -196,6 +196,8 @@ public static class SceneSetup
     {
         ToastMessageHandler toast = Add<ToastMessageHandler>();
         Set(toast, "panel", Add<Image>("panel", toast.transform).gameObject);
+        Set(toast, "colorCorrect", new Color(0.2f, 0.7f, 0.3f));
+        Set(toast, "colorFalse", Color.red);
         MessageBox(toast);
         MessageBox(Add<MessageHandler>());
         MessageBox(Add<ProcessNotifHandler>());
@@ -205,6 +207,21 @@ public static class SceneSetup
     {
         Set(handler, "messageText", Rect("messageText", handler.transform, 600, 60).gameObject.AddComponent<Text>());
         Set(handler, "messageRect", Rect("messageRect", handler.transform, 600, 60));
+    }
+
+    static ComponentTab Tab(string name, Transform parent)
+    {
+        ComponentTab tab = Add<ComponentTab>(name, parent);
+        GameObject body = Child("body", tab.transform);
+        body.SetActive(false);
+        Set(tab, "body", body);
+        Image tabImage = Add<Image>("tab", tab.transform);
+        tabImage.color = Color.clear;
+        Set(tab, "tab", tabImage);
+        Set(tab, "selectColor", new Color(0.2f, 0.4f, 0.8f));
+        Set(tab, "deselectColor", Color.white);
+        Set(tab, "tabColor", Color.white);
+        return tab;
     }
 
     static GameObject HotspotButtonPrefab()
