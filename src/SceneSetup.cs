@@ -62,7 +62,7 @@ public static class SceneSetup
         sphere.gameObject.layer = 8;
         sphere.gameObject.AddComponent<SphereCollider>().radius = 10;
 
-        DegreeGuide degreeGuide = Add<DegreeGuide>();
+        DegreeGuide degreeGuide = Add<DegreeGuide>("DegreeGuide", spherePivot);
         degreeGuide.gameObject.SetActive(false);
         GameObject pivotDegree = Prefab<PivotDegree>().gameObject;
         Set(pivotDegree.GetComponent<PivotDegree>(), "verticalImage", new List<GameObject> { Child("verticalImage", pivotDegree.transform) });
@@ -91,6 +91,7 @@ public static class SceneSetup
 
         AddSceneThumbnail addSceneThumbnail = Add<AddSceneThumbnail>();
         Set(addSceneThumbnail, "button", Add<ButtonWithFx>("button", addSceneThumbnail.transform));
+        addSceneThumbnail.transform.position = new Vector3(160, 100, 0);
 
         ProjectHandler projectHandler = Add<ProjectHandler>();
         Set(projectHandler, "addSceneThumbnail", addSceneThumbnail);
@@ -104,12 +105,15 @@ public static class SceneSetup
         SceneComponentHandler sceneComponentHandler = Add<SceneComponentHandler>();
         Set(sceneComponentHandler, "audioComponentPool", Pool(Prefab<AudioComponentObj>().gameObject));
         Set(sceneComponentHandler, "playerTransform", player);
+        sceneComponentHandler.transform.position = new Vector3(1760, 800, 0);
 
         HotspotComponentHandler hotspotComponentHandler = Add<HotspotComponentHandler>();
         Set(hotspotComponentHandler, "hotspotPool", Pool(Prefab<HotspotObj>().gameObject));
+        Set(hotspotComponentHandler, "hotspotButtonContent", Child("hotspotButtonContent", spherePivot).transform);
         Set(hotspotComponentHandler, "hotspotButtonPool", Pool(HotspotButtonPrefab()));
         Set(hotspotComponentHandler, "playerTransform", player);
         Set(hotspotComponentHandler, "camTransform", mainCamera.transform);
+        hotspotComponentHandler.transform.position = new Vector3(1760, 600, 0);
 
         HotspotDragHandler hotspotDragHandler = Add<HotspotDragHandler>();
         VrDataHandler vrDataHandler = Add<VrDataHandler>();
@@ -125,7 +129,7 @@ public static class SceneSetup
         vrVideoHandler.gameObject.AddComponent<AudioSource>();
 
         ConfigRoomInfoPopup configRoomInfoPopup = Add<ConfigRoomInfoPopup>();
-        Set(configRoomInfoPopup, "configureRoomInfo", Add<ConfigRoomInfo>());
+        Set(configRoomInfoPopup, "configureRoomInfo", ConfigRoomInfo(null));
 
         ConfigImagePopup configImagePopup = Add<ConfigImagePopup>();
         Set(configImagePopup, "configureImage", ConfigImage(null));
@@ -143,6 +147,7 @@ public static class SceneSetup
         PublishPopupHandler publishPopupHandler = Add<PublishPopupHandler>();
         PublishAPI publishAPI = Add<PublishAPI>();
         Set(publishPopupHandler, "publishAPI", publishAPI);
+        publishPopupHandler.transform.position = new Vector3(960, 540, 0);
         Set(publishPopupHandler, "categoryList", new List<string> { "Education", "Tourism", "Property", "Culture" });
         Set(publishAPI, "publishPopupHandler", publishPopupHandler);
         Add<PublishProgressHandler>();
@@ -155,6 +160,8 @@ public static class SceneSetup
         CameraAreaViewer cameraAreaViewer = Add<CameraAreaViewer>();
         cameraAreaViewer.cam = mainCamera;
         cameraAreaViewer.player = player;
+        cameraAreaViewer.area_Viewer = Rect("area_Viewer", cameraAreaViewer.transform, -640, -120);
+        cameraAreaViewer.area_Viewer.anchoredPosition = new Vector2(0, -60);
 
         SvrCameraHandler svrCameraHandler = Add<SvrCameraHandler>();
         svrCameraHandler.vrCam = mainCamera;
@@ -227,7 +234,7 @@ public static class SceneSetup
     static GameObject HotspotButtonPrefab()
     {
         HotspotButton hotspotButton = Prefab<HotspotButton>();
-        Set(hotspotButton, "configureRoomInfo", Add<ConfigRoomInfo>("configureRoomInfo", hotspotButton.transform));
+        Set(hotspotButton, "configureRoomInfo", ConfigRoomInfo(hotspotButton.transform));
         Set(hotspotButton, "configureImage", ConfigImage(hotspotButton.transform));
         Set(hotspotButton, "configureVideo", ConfigVideo(hotspotButton.transform));
         Listen("OnActiveMain", hotspotButton.transform, hotspotButton.OnMain);
@@ -236,18 +243,35 @@ public static class SceneSetup
         return hotspotButton.gameObject;
     }
 
+    static ConfigRoomInfo ConfigRoomInfo(Transform parent)
+    {
+        ConfigRoomInfo configRoomInfo = Add<ConfigRoomInfo>("configureRoomInfo", parent);
+        configRoomInfo.canvasInfo = Rect("canvasInfo", configRoomInfo.transform, 600, 380).gameObject;
+        configRoomInfo.textInfo = Rect("textInfo", configRoomInfo.canvasInfo.transform, 520, 20).gameObject.AddComponent<Text>();
+        return configRoomInfo;
+    }
+
     static ConfigImage ConfigImage(Transform parent)
     {
         ConfigImage configImage = Add<ConfigImage>("configureImage", parent);
-        Set(configImage, "textVerticalFitter", Add<TextVerticalFitter>("textVerticalFitter", configImage.transform));
+        Set(configImage, "textVerticalFitter", Caption(configImage));
         return configImage;
     }
 
     static ConfigVideo ConfigVideo(Transform parent)
     {
         ConfigVideo configVideo = Add<ConfigVideo>("configureVideo", parent);
-        Set(configVideo, "textVerticalFitter", Add<TextVerticalFitter>("textVerticalFitter", configVideo.transform));
+        Set(configVideo, "textVerticalFitter", Caption(configVideo));
         return configVideo;
+    }
+
+    static TextVerticalFitter Caption(MonoBehaviour config)
+    {
+        Text caption = Rect("caption", config.transform, 520, 20).gameObject.AddComponent<Text>();
+        TextVerticalFitter textVerticalFitter = caption.gameObject.AddComponent<TextVerticalFitter>();
+        Set(textVerticalFitter, "text", caption);
+        Set(config, "caption", caption);
+        return textVerticalFitter;
     }
 
     static T Add<T>() where T : Component
