@@ -161,12 +161,13 @@ public static class SceneSetup
         cameraAreaViewer.cam = mainCamera;
         cameraAreaViewer.player = player;
         cameraAreaViewer.area_Viewer = Rect("area_Viewer", cameraAreaViewer.transform, -640, -120);
-        cameraAreaViewer.area_Viewer.anchoredPosition = new Vector2(0, -60);
 
+        InputSwipe inputSwipe = Add<InputSwipe>();
+        InputPinch inputPinch = Add<InputPinch>();
         SvrCameraHandler svrCameraHandler = Add<SvrCameraHandler>();
         svrCameraHandler.vrCam = mainCamera;
-        svrCameraHandler.inputSwipe = Add<InputSwipe>();
-        svrCameraHandler.inputPinch = Add<InputPinch>();
+        svrCameraHandler.inputSwipe = inputSwipe;
+        svrCameraHandler.inputPinch = inputPinch;
 
         RotateHelp rotateHelp = Add<RotateHelp>();
         Set(rotateHelp, "objList", new List<GameObject> { Child("helpHotspot", rotateHelp.transform), Child("helpScene", rotateHelp.transform), Child("helpAddScene", rotateHelp.transform), Child("helpPublish", rotateHelp.transform) });
