@@ -23,14 +23,7 @@ public static class SceneSetup
     static void BuildStart()
     {
         Add<StartManager>();
-        AddServerUrlHandler();
-        Add<SessionHandler>();
-        Add<SceneLoader>();
-        Add<BackHandler>();
-        Add<PanelHandler>();
-        AddMessageBoxes();
-        Add<AudioHandler>();
-        Add<TextVersioning>();
+        AddSessionObjects();
 
         LoginHandler loginHandler = Add<LoginHandler>();
         Set(loginHandler, "loginAPI", Add<LoginAPI>());
@@ -71,18 +64,11 @@ public static class SceneSetup
 
         MainManager mainManager = Add<MainManager>();
         Set(mainManager, "degreeGuide", degreeGuide.gameObject);
-        AddServerUrlHandler();
-        Add<SessionHandler>();
-        Add<SceneLoader>();
-        Add<BackHandler>();
-        Add<PanelHandler>();
-        AddMessageBoxes();
+        AddSessionObjects();
         MessageBox(Add<ConfirmationHandler>());
-        Add<AudioHandler>();
         Add<FileManager>();
         Add<CryptoHandler>();
         Add<FadeEffect>();
-        Add<TextVersioning>();
 
         MainHandler mainHandler = Add<MainHandler>();
         Set(mainHandler, "sceneComponentTab", Tab("sceneComponentTab", mainHandler.transform));
@@ -193,15 +179,18 @@ public static class SceneSetup
         Listen("OnVideoPrepareDone", () => configVideoPopup.SetButtonSaveInteract(true));
     }
 
-    static void AddServerUrlHandler()
+    static void AddSessionObjects()
     {
         ServerUrlHandler serverUrlHandler = Add<ServerUrlHandler>();
         serverUrlHandler.urlType = ServerUrlHandler.UrlType.prod;
         serverUrlHandler.configUrl = Environment.GetEnvironmentVariable("CONFIG_URL") ?? serverUrlHandler.configUrl;
-    }
+        Add<SessionHandler>();
+        Add<SceneLoader>();
+        Add<BackHandler>();
+        Add<PanelHandler>();
+        Add<AudioHandler>();
+        Add<TextVersioning>();
 
-    static void AddMessageBoxes()
-    {
         ToastMessageHandler toast = Add<ToastMessageHandler>();
         Set(toast, "panel", Add<Image>("panel", toast.transform).gameObject);
         Set(toast, "colorCorrect", new Color(0.2f, 0.7f, 0.3f));
