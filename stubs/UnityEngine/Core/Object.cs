@@ -43,8 +43,6 @@ namespace UnityEngine
             else obj.destroyed = true;
         }
 
-        public static void DestroyImmediate(Object obj) => Destroy(obj);
-
         public static T Instantiate<T>(T original) where T : Object => Cloner.Instantiate(original);
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
@@ -69,7 +67,6 @@ namespace UnityEngine
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
-        public T GetComponentInChildren<T>() => go.GetComponentsInChildren<T>().FirstOrDefault();
 
         internal void DestroyComponent()
         {
@@ -135,11 +132,6 @@ namespace UnityEngine
             Runtime.AddRoot(this);
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var type in components) AddComponent(type);
-        }
-
         public GameObject gameObject => this;
         public bool activeSelf => m_Active;
         public bool activeInHierarchy => m_Active && !destroyed && !isAsset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
@@ -169,8 +161,6 @@ namespace UnityEngine
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 
         public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c));
-
-        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
         public T[] GetComponentsInChildren<T>()
         {
@@ -216,9 +206,6 @@ namespace UnityEngine
             destroyed = true;
             Runtime.RemoveRoot(this);
         }
-
-        public static GameObject Find(string name) =>
-            FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
 
         internal override string Show() => activeInHierarchy ? "shown" : "hidden";
     }

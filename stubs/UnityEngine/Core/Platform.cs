@@ -52,7 +52,7 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
-        static bool mouseHeld, mouseDown, mouseUp, nextMouseDown, nextMouseUp;
+        static bool mouseHeld;
         static float nextScroll;
 
         public static Vector3 mousePosition { get; private set; }
@@ -60,16 +60,14 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
-        public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
-        public static bool GetMouseButtonUp(int button) => button == 0 && mouseUp;
 
         internal static void PressKey(KeyCode key) => pressed.Add(key);
 
         internal static void Mouse(float x, float y, string button)
         {
             mousePosition = new Vector3(x, y, 0);
-            if (button == "down") { mouseHeld = true; nextMouseDown = true; }
-            if (button == "up") { mouseHeld = false; nextMouseUp = true; }
+            if (button == "down") mouseHeld = true;
+            if (button == "up") mouseHeld = false;
         }
 
         internal static void Scroll(float delta) => nextScroll += delta;
@@ -78,9 +76,6 @@ namespace UnityEngine
         {
             down.UnionWith(pressed);
             pressed.Clear();
-            mouseDown = nextMouseDown;
-            mouseUp = nextMouseUp;
-            nextMouseDown = nextMouseUp = false;
             mouseScrollDelta = new Vector2(0, nextScroll);
             nextScroll = 0;
         }
@@ -88,7 +83,6 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             down.Clear();
-            mouseDown = mouseUp = false;
             mouseScrollDelta = Vector2.zero;
         }
     }
@@ -126,23 +120,12 @@ namespace UnityEngine
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     [Serializable]
     public class UnityEvent
     {
         [SerializeField] UnityAction m_Calls;
         public void AddListener(UnityAction call) => m_Calls += call;
-        public void RemoveListener(UnityAction call) => m_Calls -= call;
         public void Invoke() => m_Calls?.Invoke();
-    }
-
-    [Serializable]
-    public class UnityEvent<T0>
-    {
-        [SerializeField] UnityAction<T0> m_Calls;
-        public void AddListener(UnityAction<T0> call) => m_Calls += call;
-        public void RemoveListener(UnityAction<T0> call) => m_Calls -= call;
-        public void Invoke(T0 arg0) => m_Calls?.Invoke(arg0);
     }
 }
