@@ -23,7 +23,6 @@ namespace UnityEngine
         internal static T Instantiate<T>(T original) where T : Object
         {
             GameObject source = original is Component oc ? oc.gameObject : original as GameObject;
-            if (source == null) return (T)(Object)MemberwiseCopy(original);
             var map = new Dictionary<object, object>();
             bool wasBuilding = Runtime.building;
             Runtime.building = true;
@@ -42,14 +41,6 @@ namespace UnityEngine
                         f.SetValue(pair.Value, Copy(f.GetValue(from), map));
             if (!wasBuilding) Runtime.Activated(clone);
             return (T)map[original];
-        }
-
-        static Object MemberwiseCopy(Object original)
-        {
-            var copy = (Object)FormatterServices.GetUninitializedObject(original.GetType());
-            foreach (var f in SerializedFields(original.GetType())) f.SetValue(copy, f.GetValue(original));
-            copy.name = original.name + "(Clone)";
-            return copy;
         }
 
         static GameObject CloneObject(GameObject source, Transform parent, Dictionary<object, object> map)

@@ -3,17 +3,14 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        [SerializeField] int m_Samples, m_Channels = 2, m_Frequency = 44100;
+        [SerializeField] int m_Samples, m_Frequency = 44100;
 
         internal AudioClip() { }
 
-        public int samples => m_Samples;
-        public int channels => m_Channels;
-        public int frequency => m_Frequency;
         public float length => (float)m_Samples / m_Frequency;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, m_Samples = lengthSamples, m_Channels = channels, m_Frequency = frequency };
+            new AudioClip { name = name, m_Samples = lengthSamples, m_Frequency = frequency };
 
         public bool SetData(float[] data, int offsetSamples) => data != null && offsetSamples >= 0 && offsetSamples < m_Samples;
     }

@@ -58,8 +58,6 @@ namespace UnityEngine
 
         public override bool keepWaiting => !request.done;
         public byte[] bytes => request.downloadHandler.data;
-        public string text => request.downloadHandler.text;
-        public string error => request.error;
 
         public void Dispose() => request.Dispose();
     }
