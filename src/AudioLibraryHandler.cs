@@ -95,6 +95,11 @@ public class AudioLibraryHandler : MonoBehaviour
             File.Delete(path);
             int index = allAudioFile.FindIndex(result => result.fileName == fileNameCache);
             allAudioFile.RemoveAt(index);
+            foreach (VrData.RoomComponent room in SessionHandler.Instance.VrDataRoomList)
+            {
+                room.roomAudio.RemoveAll(result => result.url == fileNameCache);
+            }
+            SceneComponentHandler.Instance.RemoveAudio(fileNameCache);
         }
 
         SpawnAllAudioListObj();

@@ -97,6 +97,8 @@ public class HotspotButton : MonoBehaviour
     public void InitObj(HotspotObj _hotspotObj)
     {
         hotspotObj = _hotspotObj;
+        isPreview = SceneComponentHandler.Instance.isPreview;
+        canvasButton.SetActive(true);
         UpdateSprite();
         UpdateRotation();
     }

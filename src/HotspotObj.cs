@@ -77,6 +77,7 @@ public class HotspotObj : MonoBehaviour
     public void InitObj(VrData.RoomButton _roomButton, bool isExpand = false)
     {
         // Set edibale field
+        ClearReference();
         SetAsRoomButton(_roomButton);
 
         // Spawn hotspot button
@@ -95,6 +96,7 @@ public class HotspotObj : MonoBehaviour
     public void InitObj(VrData.RoomInfo _roomInfo)
     {
         // Set edibale field
+        ClearReference();
         SetAsRoomInfo(_roomInfo);
 
         // Spawn hotspot button
@@ -110,6 +112,7 @@ public class HotspotObj : MonoBehaviour
     public void InitObj(VrData.ImageSlidePopup _imageSlidePopup)
     {
         // Set edibale field
+        ClearReference();
         SetAsImageSlidePopup(_imageSlidePopup);
 
         // Spawn hotspot button
@@ -125,6 +128,7 @@ public class HotspotObj : MonoBehaviour
     public void InitObj(VrData.VideoSlidePopup _videoSlidePopup)
     {
         // Set edibale field
+        ClearReference();
         SetAsVideoSlidePopup(_videoSlidePopup);
 
         // Spawn hotspot button
@@ -173,6 +177,14 @@ public class HotspotObj : MonoBehaviour
     private void SpawnHotspotButton()
     {
         hotspotButton = HotspotComponentHandler.Instance.SpawnHotspotButton(this);
+    }
+
+    void ClearReference()
+    {
+        roomButton = null;
+        roomInfo = null;
+        imageSlidePopup = null;
+        videoSlidePopup = null;
     }
 
     void SetAsRoomButton(VrData.RoomButton _roomButton)

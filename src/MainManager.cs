@@ -47,8 +47,15 @@ public class MainManager : MonoBehaviour
     {
         ConfirmationHandler.Instance.ActivePanel(
             "Are you sure want to back to welcome page?\nUnsaved project will be lost.",
-            () => OpenMain(),
+            () => BackToMain(),
             confirmButtonColor: true);
+    }
+
+    void BackToMain()
+    {
+        SessionHandler.Instance.ClearProjectData();
+        SceneComponentHandler.Instance.ClearSceneComponent();
+        OpenMain();
     }
 
     public void Logout()

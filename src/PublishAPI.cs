@@ -27,6 +27,7 @@ public class PublishAPI : MonoBehaviour
     public void ConfirmPublish(System.Action _UploadDone)
     {
         UploadDone = _UploadDone;
+        StaticData.uploadProgress = 0;
         projectData = SessionHandler.Instance.ProjectData;
         vrData = SessionHandler.Instance.VrData;
 

@@ -113,6 +113,11 @@ public class PublishPopupHandler : MonoBehaviour
 
     public void CopyThumbnail(string url)
     {
+        if (new System.IO.FileInfo(url).Length > 256000)
+        {
+            MessageHandler.Instance.ActivePanel("File size is too large");
+            return;
+        }
         string tempExt = System.IO.Path.GetExtension(url);
         string tempName = "thumbnail" + tempExt;
         System.IO.File.Copy(url, StaticUrl.projectPath + "/" + tempName, true);
@@ -130,11 +135,6 @@ public class PublishPopupHandler : MonoBehaviour
 
     IEnumerator SetThumbnail(string url)
     {
-        if (new System.IO.FileInfo(url).Length > 256000)
-        {
-            MessageHandler.Instance.ActivePanel("File size is too large");
-            yield break;
-        }
         thumbnailRawImage.gameObject.SetActive(true);
         Texture2D thumbnail = new Texture2D(4, 4, TextureFormat.RGBA32, false);
         byte[] newCapturedTextureRaw = System.IO.File.ReadAllBytes(url);

@@ -370,7 +370,7 @@ public class SceneComponentHandler : MonoBehaviour
         var availableName = sceneName;
         int tempIndex = 1;
         var scenes = SessionHandler.Instance.VrDataRoomList;
-        while (scenes.Any(res => res.roomName == availableName))
+        while (scenes.Any(res => res != selectedRoom && res.roomName == availableName))
         {
             tempIndex++;
             availableName = sceneName + " (" + tempIndex + ")";

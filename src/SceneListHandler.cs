@@ -162,6 +162,7 @@ public class SceneListHandler : MonoBehaviour
 
     public void ResetAllSpawnSceneThumbnail()
     {
+        currentSceneThumbnail = null;
         var tempComponent = sceneListContent.GetComponentsInChildren<SceneThumbnail>();
         for (int i = 0; i < tempComponent.Length; i++)
         {

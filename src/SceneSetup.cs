@@ -78,6 +78,8 @@ public static class SceneSetup
         AddSceneThumbnail addSceneThumbnail = Add<AddSceneThumbnail>();
         Set(addSceneThumbnail, "button", Add<ButtonWithFx>("button", addSceneThumbnail.transform));
         addSceneThumbnail.transform.position = new Vector3(160, 100, 0);
+        Set(addSceneThumbnail, "enableColor", Color.white);
+        Set(addSceneThumbnail, "disableColor", Color.grey);
 
         ProjectHandler projectHandler = Add<ProjectHandler>();
         Set(projectHandler, "addSceneThumbnail", addSceneThumbnail);
@@ -105,7 +107,9 @@ public static class SceneSetup
         VrDataHandler vrDataHandler = Add<VrDataHandler>();
 
         AudioLibraryHandler audioLibraryHandler = Add<AudioLibraryHandler>();
-        Set(audioLibraryHandler, "audioLibraryObjPool", Pool(Prefab<AudioLibraryObj>().gameObject));
+        AudioLibraryObj audioLibraryObj = Prefab<AudioLibraryObj>();
+        Set(audioLibraryObj, "selectedColor", new Color(0.2f, 0.4f, 0.8f));
+        Set(audioLibraryHandler, "audioLibraryObjPool", Pool(audioLibraryObj.gameObject));
 
         SphereEditModeHandler sphereEditModeHandler = Add<SphereEditModeHandler>();
         sphereEditModeHandler.sphereRend = sphere;

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 public class VrDataHandler : MonoBehaviour
@@ -71,6 +72,8 @@ public class VrDataHandler : MonoBehaviour
         SessionHandler.Instance.VrDataRoomList[index] = SessionHandler.Instance.VrDataRoomList[0];
         SessionHandler.Instance.VrDataRoomList[0] = temp;
 
+        RefreshAllRoomTargetWhenSetFirst(index);
+        SetScenarioNameList();
         SceneListHandler.Instance.SpawnAllSpawnSceneThumbnail();
 
         MessageHandler.Instance.ActivePanel("Set as first scene success", null);
@@ -125,6 +128,21 @@ public class VrDataHandler : MonoBehaviour
                 {
                     roomButton.roomTargetIndex--;
                 }
+            }
+        }
+    }
+
+    void RefreshAllRoomTargetWhenSetFirst(int index)
+    {
+        foreach (VrData.RoomButton roomButton in SessionHandler.Instance.VrDataRoomList.SelectMany(room => room.roomButton).Distinct())
+        {
+            if (roomButton.roomTargetIndex == index)
+            {
+                roomButton.roomTargetIndex = 0;
+            }
+            else if (roomButton.roomTargetIndex == 0)
+            {
+                roomButton.roomTargetIndex = index;
             }
         }
     }

@@ -46,6 +46,9 @@ public class AudioTests
         Play.Choose(Mp3("my song.mp3"), "call AudioLibraryHandler.UploadNewAudio");
         Assert.True(File.Exists(Path.Combine(project, "audios", "mysong.mp3")));
         Assert.Equal("00:03", Play.Show(LibraryItem("mysong.mp3") + ".text_Time"));
+        Play.Do($"call {LibraryItem("tone.mp3")}.OnSelect");
+        Play.Do("call AudioLibraryHandler.OnChoose");
+        Play.Do("call SceneComponentHandler.AddAudio");
 
         Play.Do($"call {LibraryItem("tone.mp3")}.DeleteAudio");
         Assert.Equal("Delete tone.mp3?\nAll scene that use this audio will be removed.", Play.Show("ConfirmationHandler.messageText"));
@@ -53,6 +56,8 @@ public class AudioTests
         Assert.False(File.Exists(Path.Combine(project, "audios", "tone.mp3")));
         Assert.Equal("mysong.mp3", Play.Show("AudioLibraryObj#0.text_Name"));
         Assert.StartsWith("Exception", Play.Show("AudioLibraryObj#1.text_Name"));
+        Assert.Equal("[]", Play.Show("SceneComponentHandler.selectedRoom.roomAudio"));
+        Assert.StartsWith("Exception", Play.Show("AudioComponentObj"));
 
         Play.Do("call AudioLibraryObj.OnSelect");
         Play.Do("call AudioLibraryHandler.OnChoose");

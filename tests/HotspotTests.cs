@@ -101,6 +101,14 @@ public class HotspotTests
             Assert.Equal(titles[type], Play.Show("HotspotObj.textName"));
             Assert.StartsWith("sprite img" + (type + 1), Play.Show("HotspotButton.image"));
         }
+
+        Call("HotspotComponentHandler.AddNewHotspot");
+        Retype("HotspotObj#1", 1);
+        Call("SceneThumbnail#0.SelectScenario");
+        Call("HotspotComponentHandler.AddNewHotspot");
+        Call("SceneThumbnail#1.SelectScenario");
+        Retype("HotspotObj#0", 2);
+        Assert.Equal("0 1 1 Text Popup", Shows(Room + "roomButton.Count", Room + "roomInfo.Count", Room + "imageSlidePopup.Count", "HotspotObj#1.textName"));
     }
 
     [Fact]
@@ -180,7 +188,7 @@ public class HotspotTests
         const string popup = "ConfigVideoPopup.";
         using (var server = new Server())
         {
-            File.WriteAllBytes(Path.Combine(server.Videos, "abc123.mp4"), new byte[16]);
+            Play.Ffmpeg(Path.Combine(server.Videos, "abc123.mp4"), "-f lavfi -i testsrc=s=128x96:d=1 -pix_fmt yuv420p");
             Environment.SetEnvironmentVariable("VIDEO_API_URL", server.Url);
             TwoScenes(1);
             Retype("HotspotObj", 3);
@@ -193,7 +201,7 @@ public class HotspotTests
                 if (url.Contains("zzz")) Assert.Equal("Cannot load video false", Shows(popup + "configureVideo.message", popup + "buttonSave.interactable"));
             }
             Assert.Equal(server.Url + "/videos/abc123.mp4, playing", Play.Show(popup + "configureVideo.videoPlayer"));
-            Assert.Equal(" true", Shows(popup + "configureVideo.message", popup + "buttonSave.interactable"));
+            Assert.Equal(" true 1.333333", Shows(popup + "configureVideo.message", popup + "buttonSave.interactable", popup + "configureVideo.aspectRatio.aspectRatio"));
             Call(popup + "OnSave");
             Assert.Equal("abc123", Play.Show(Room + "videoSlidePopup.0.content.slides.0.videoId"));
         }
@@ -203,27 +211,31 @@ public class HotspotTests
     public void PreviewFollowsNavigationAndOpensPopups()
     {
         const string button = "HotspotButton#1.";
-        TwoScenes(0);
+        TwoScenes(2);
+        Retype("HotspotObj#1", 1);
         Call("SceneThumbnail#0.SelectScenario");
         Call("SceneComponentHandler.AddAudio");
         Play.Choose(Play.Ffmpeg(Path.Combine(Play.Folder("media"), "tone.mp3"), "-f lavfi -i sine=duration=1"), "call AudioLibraryHandler.UploadNewAudio");
         Call("AudioLibraryObj.OnSelect");
         Call("AudioLibraryHandler.OnChoose");
-        Call("SceneThumbnail#1.SelectScenario");
         Call("HotspotComponentHandler.AddNewHotspot");
-        Call("HotspotComponentHandler.AddNewHotspot");
-        Retype("HotspotObj#1", 1);
+        Set("HotspotObj.dropdownClickNavigation", 1);
+        Call("HotspotObj.OnDropdownClickNavigationEdit");
         string editRect = Play.Show("Camera.rect");
 
         Call("MainManager.PreviewProject");
         Assert.Equal("shown hidden {\"x\":0.0,\"y\":0.0,\"width\":1.0,\"height\":1.0}", Shows("PreviewHandler.overlay", "MainHandler.overlay", "Camera.rect"));
+        Call("HotspotButton.OnSelectHotspotButton");
         Call(button + "OnSelectHotspotButton");
         Assert.Equal("shown hidden", Shows(button + "configureRoomInfo.canvasInfo", button + "canvasButton"));
         Call(button + "ClosePopUp configureRoomInfo.canvasInfo");
         Assert.Equal("hidden shown", Shows(button + "configureRoomInfo.canvasInfo", button + "canvasButton"));
 
+        Call(button + "OnSelectHotspotButton");
         Call("HotspotButton#0.OnSelectHotspotButton");
         Assert.Equal("New Room [mp3 (1.0 s), playing]", Shows(Room + "roomName", "SceneComponentHandler.audioSourceList"));
+        Call("HotspotButton.OnSelectHotspotButton");
+        Assert.Equal("shown shown", Shows("HotspotButton#0.canvasButton", button + "canvasButton"));
 
         Play.Do("key Escape");
         Assert.Equal("shown [no clip] " + editRect, Shows("MainHandler.overlay", "SceneComponentHandler.audioSourceList", "Camera.rect"));

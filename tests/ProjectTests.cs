@@ -117,6 +117,8 @@ public class ProjectTests
         Call("ConfirmationHandler.Yes");
         Is("R1", "SceneThumbnail#0.text_Footer");
         Is("shown", "SceneThumbnail#0.icon_Home");
+        Call("MainHandler.OpenHotspotComponent");
+        Is("R0 (Navigation) 0 R1, [1 R0]", "HotspotObj.textName", "HotspotObj.dropdownClickNavigation");
 
         Call("SceneComponentHandler.ConfirmSceneDuplicate");
         Call("ConfirmationHandler.Yes");
@@ -125,11 +127,13 @@ public class ProjectTests
         Is("1", "SessionHandler.VrDataRoomList.2.roomButton.Count");
         Is("Note", "SessionHandler.VrDataRoomList.2.roomInfo.0.title");
 
+        Call("SceneThumbnail#0.SelectScenario");
         Call("SceneComponentHandler.ConfirmSceneDelete");
         Is("Yes", "ConfirmationHandler.noText");
         Call("ConfirmationHandler.No");
         Is("2", "SessionHandler.VrDataRoomList.Count");
-        Assert.False(File.Exists(Path.Combine(images, "3.png")));
+        Assert.False(File.Exists(Path.Combine(images, "2.png")));
+        Is("R0", "SceneComponentHandler.inputName");
     }
 
     [Fact]
@@ -187,6 +191,7 @@ public class ProjectTests
         Call("MainManager.ConfirmBackToMain");
         Assert.StartsWith("Are you sure want to back to welcome page?", Play.Show("ConfirmationHandler.messageText"));
         Call("ConfirmationHandler.Yes");
+        Is("false", "AddSceneThumbnail.button.enabled");
         Is("Welcome", "MainHandler.text_EditModeHeader");
         Is("shown", "MainHandler.content_Start");
         Is("hidden", "MainHandler.content_Edit.0");
@@ -197,7 +202,7 @@ public class ProjectTests
     {
         Play.StartMain();
         OpenProject(",'roomButton':[{'roomTargetIndex':1},{'roomTargetIndex':2},{'roomTargetIndex':3}]", "", "", "");
-        foreach (var (scene, kept) in new[] { (2, "Hall"), (1, "Hall (2)"), (0, "Hall (3)") })
+        foreach (var (scene, kept) in new[] { (2, "Hall"), (2, "Hall"), (1, "Hall (2)"), (0, "Hall (3)") })
         {
             Call("SceneThumbnail#" + scene + ".SelectScenario");
             Play.Do("set SceneComponentHandler.inputName Hall");
@@ -217,7 +222,7 @@ public class ProjectTests
         Assert.Equal(new[] { "1", "0", "2" }, new[] { 0, 1, 2 }.Select(i => Play.Show("SessionHandler.VrDataRoomList.0.roomButton." + i + ".roomTargetIndex")));
     }
 
-    static void Is(string expected, string path) => Assert.Equal(expected, Play.Show(path));
+    static void Is(string expected, params string[] paths) => Assert.Equal(expected, string.Join(" ", paths.Select(Play.Show)));
 
     static void Call(string method) => Play.Do("call " + method);
 

@@ -75,6 +75,7 @@ public class PublishTests
             Play.Do("call PublishPopupHandler.OpenPopup");
             Play.Do("call PublishPopupHandler.Publish");
             Assert.Equal("Update published project?\nAll progress will be saved", Play.Show("ConfirmationHandler.messageText"));
+            Assert.Equal("0 %", Play.Show("PublishProgressHandler.textProgress"));
             Play.Do("call ConfirmationHandler.Yes");
             Assert.Equal("Upload success", Play.Show("MessageHandler.messageText"));
             Assert.Equal(id, Read(project).projectId);
@@ -106,7 +107,7 @@ public class PublishTests
     public void PopupRefusesMissingOrTooLargeFiles()
     {
         Play.StartMain();
-        Play.NewProject();
+        string project = Play.NewProject();
         Play.Do("call PublishPopupHandler.OpenPopup");
         Play.Do("call PublishPopupHandler.Publish");
         Assert.Equal("Insert description and thumbnail file before upload", Play.Show("MessageHandler.messageText"));
@@ -117,11 +118,13 @@ public class PublishTests
         Play.Do("call PublishPopupHandler.Publish");
         Assert.Equal("Insert description and thumbnail file before upload", Play.Show("MessageHandler.messageText"));
 
+        Play.Choose(Play.Image("cover.png", 40, 30), "call PublishPopupHandler.UploadThumbnail");
         string large = Path.Combine(Play.Folder("media"), "large.jpg");
         File.WriteAllBytes(large, new byte[256001]);
         Play.Choose(large, "call PublishPopupHandler.UploadThumbnail");
         Assert.Equal("File size is too large", Play.Show("MessageHandler.messageText"));
-        Assert.Equal("hidden", Play.Show("PublishPopupHandler.thumbnailRawImage.gameObject"));
+        Assert.Equal("thumbnail.png 40x30", Play.Show("PublishPopupHandler.inputTextThumbnail") + " " + Play.Show("PublishPopupHandler.thumbnailRawImage"));
+        Assert.False(File.Exists(Path.Combine(project, "thumbnail.jpg")));
     }
 
     [Fact]

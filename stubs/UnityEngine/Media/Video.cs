@@ -1,4 +1,8 @@
-// Stand-in for the Unity engine (not rebuilt here): the video player; nothing is decoded.
+// Stand-in for the Unity engine (not rebuilt here): the video player; nothing is decoded, Debian's
+// ffprobe reads the frame size of the URL.
+using System.Diagnostics;
+using System.IO;
+
 namespace UnityEngine.Video
 {
     public enum VideoSource { VideoClip, Url }
@@ -23,14 +27,25 @@ namespace UnityEngine.Video
 
         public void Prepare()
         {
-            m_Texture = new Texture2D(1920, 1080) { name = url };
-            m_IsPrepared = true;
+            var startInfo = new ProcessStartInfo("ffprobe", "-v error -select_streams v:0 -show_entries stream=width,height -of csv=s=x:p=0 \"" + url.Replace('\\', Path.DirectorySeparatorChar) + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            };
+            using (Process process = Process.Start(startInfo))
+            {
+                string[] size = process.StandardOutput.ReadToEnd().Trim().Split('x');
+                process.WaitForExit();
+                if (process.ExitCode != 0 || size.Length != 2) return;
+                m_Texture = new Texture2D(int.Parse(size[0]), int.Parse(size[1])) { name = url };
+                m_IsPrepared = true;
+            }
         }
 
         public void Play()
         {
             if (!m_IsPrepared) Prepare();
-            m_IsPlaying = true;
+            m_IsPlaying = m_IsPrepared;
         }
 
         public void Stop()
