@@ -70,7 +70,7 @@ public class AudioComponentObj : MonoBehaviour
 
     public void OnVolumeChange()
     {
-        roomAudio.volume = float.Parse(input_Volume.text);
+        float.TryParse(input_Volume.text, out roomAudio.volume);
         audioSource.volume = roomAudio.volume / 100f;
     }
 

@@ -31,6 +31,11 @@ public class CameraAreaViewer : MonoBehaviour
         SetCameraViewportRect();
     }
 
+    private void Update()
+    {
+        UpdateCameraViewport();
+    }
+
     public void SetPreviewMode()
     {
         cam.rect = new Rect(0,0,1,1);

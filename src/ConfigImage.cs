@@ -103,6 +103,7 @@ public class ConfigImage : MonoBehaviour
         yield return tex;
 
         image.color = Color.white;
+        Destroy(image.texture);
         image.texture = tex;
         aspectRatio.aspectRatio = (float)tex.width / tex.height;
     }

@@ -80,7 +80,7 @@ public class ConfigRoomInfo : MonoBehaviour
 
         float line = GetMessageRectHeight(textInfo, "");
 
-        int height_ = Mathf.CeilToInt(height / line);
+        int height_ = Mathf.RoundToInt(height / line);
 
         int lineCount = height_;
 

@@ -42,6 +42,11 @@ public class ConfigVideo : MonoBehaviour
     private VideoSlidePopup currentVideoData;
     private int currentIndex;
 
+    private void Awake()
+    {
+        videoPlayer.errorReceived += OnVideoError;
+    }
+
     public void InitHandler(VideoSlidePopup videoData)
     {
         currentVideoData = videoData;
@@ -162,6 +167,12 @@ public class ConfigVideo : MonoBehaviour
         videoPlayer.Play();
 
         OnVideoPrepareDone.Raise();
+    }
+
+    private void OnVideoError(VideoPlayer source, string error)
+    {
+        StopAllCoroutines();
+        message.text = "Cannot load video";
     }
 
     private void ClearOutRenderTexture(RenderTexture renderTexture)

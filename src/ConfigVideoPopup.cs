@@ -145,7 +145,7 @@ public class ConfigVideoPopup : MonoBehaviour
 
         videoPopupsCache.content.slides[currentIndex].videoURL = url;
         int index = url.IndexOf(baseUrl) + (baseUrl.Length);
-        string result = url.Substring(index);
+        string result = url.Substring(index).Split('&', '?', '#')[0];
 
         videoPopupsCache.content.slides[currentIndex].videoId = result;
         print(result);

@@ -31,7 +31,7 @@ public class ConfirmationHandler : PanelObject
 
     public void ActivePanel(string message, System.Action yes = null, System.Action no = null, bool confirmButtonColor = true)
     {
-        var rows=Mathf.CeilToInt(GetMessageRectHeight(message) / TextRowHeigth);
+        var rows=Mathf.RoundToInt(GetMessageRectHeight(message) / TextRowHeigth);
         overlay.SetActive(true);
         if (confirmButtonColor)
         {
@@ -67,8 +67,8 @@ public class ConfirmationHandler : PanelObject
 
     public void Yes()
     {
-        if (YesEvent != null) YesEvent();
         overlay.SetActive(false);
+        if (YesEvent != null) YesEvent();
     }
 
     public void No()

@@ -316,11 +316,11 @@ public class HotspotObj : MonoBehaviour
 
     public void OnUpdateRotation()
     {
-        float x = float.Parse(inputRotationX.text);
+        float.TryParse(inputRotationX.text, out float x);
         x = x >= 180 ? x - 360 : x;
         x = x <= -180 ? x + 360 : x;
 
-        float y = float.Parse(inputRotationY.text);
+        float.TryParse(inputRotationY.text, out float y);
         y = y >= 180 ? y - 360 : y;
         y = y <= -180 ? y + 360 : y;
 
@@ -435,13 +435,13 @@ public class HotspotObj : MonoBehaviour
         if (selectedRoom.imageSlidePopup.Contains(imageSlidePopup))
         {
             selectedRoom.imageSlidePopup.Remove(imageSlidePopup);
-            roomInfo = null;
+            imageSlidePopup = null;
         }
 
         if (selectedRoom.videoSlidePopup.Contains(videoSlidePopup))
         {
             selectedRoom.videoSlidePopup.Remove(videoSlidePopup);
-            roomInfo = null;
+            videoSlidePopup = null;
         }
     }
     #endregion

@@ -23,7 +23,7 @@ public class MessageHandler : PanelObject
 
     public void ActivePanel(string message, System.Action onClose = null)
     {
-        var rows = Mathf.CeilToInt(GetMessageRectHeight(message) / TextRowHeigth);
+        var rows = Mathf.RoundToInt(GetMessageRectHeight(message) / TextRowHeigth);
         overlay.SetActive(true);
         CloseEvent = onClose;
 

@@ -38,9 +38,9 @@ public class ProcessNotifHandler : PanelObject
 
     public void ActivePanel(string message)
     {
-        // Example: one row measures 20 and the message needs 58, so 58/20 = 2.9 rounds up to 3 and
+        // Example: one row measures 20 and the message needs 58, so 58/20 = 2.9 rounds to 3 and
         // the box becomes three times its default height.
-        int rowCount = Mathf.CeilToInt(GetMessageRectHeight(message) / TextRowHeigth);
+        int rowCount = Mathf.RoundToInt(GetMessageRectHeight(message) / TextRowHeigth);
         overlay.SetActive(true);
         messageText.text = message;
         messageRect.sizeDelta = new Vector2(messageRect.sizeDelta.x, DefaultRectHeigth * rowCount);
@@ -56,7 +56,7 @@ public class ProcessNotifHandler : PanelObject
 
         float result = tg.GetPreferredHeight(s, settings);
         // Both heights are floored, so a message measuring 40.3 against a row of 20.1 counts as
-        // 40/20 = 2 rows rather than 3.
+        // 40/20 = 2 rows.
         result = Mathf.Floor(result);
         return result;
     }

@@ -123,7 +123,7 @@ public class ProjectHandler : MonoBehaviour
         string path = inputNewProjectLocation.text + "/" + inputNewProjectTitle.text;
         
         // Check special character
-        if(inputNewProjectTitle.text.Any(ch => !(char.IsLetterOrDigit(ch))))
+        if(inputNewProjectTitle.text.Any(ch => !(char.IsLetterOrDigit(ch) || char.IsWhiteSpace(ch))))
         {
             ToastMessageHandler.Instance.ActiveToastMessage("Project name cannot contain special character", false);
             return;

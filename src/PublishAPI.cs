@@ -60,6 +60,7 @@ public class PublishAPI : MonoBehaviour
         }
 
         bool success = false;
+        string fileError = null;
         responseCode = 0;
         SessionHandler.Instance.WriteProjectData();
         SessionHandler.Instance.SetImageSlideData();
@@ -128,7 +129,9 @@ public class PublishAPI : MonoBehaviour
             AsyncOperation request = imageFiles[i].SendWebRequest();
             while (!request.isDone)
                 yield return null;
+            if (imageFiles[i].isNetworkError || imageFiles[i].isHttpError) fileError = imagesPath[i] + ": " + imageFiles[i].error;
             form.AddBinaryData("images", imageFiles[i].downloadHandler.data, imagesPath[i]);
+            imageFiles[i].Dispose();
             print(imagesPath[i]);
         }
 
@@ -148,7 +151,9 @@ public class PublishAPI : MonoBehaviour
             AsyncOperation request = audioFiles[i].SendWebRequest();
             while (!request.isDone)
                 yield return null;
+            if (audioFiles[i].isNetworkError || audioFiles[i].isHttpError) fileError = audiosPath[i] + ": " + audioFiles[i].error;
             form.AddBinaryData("audios", audioFiles[i].downloadHandler.data, audiosPath[i]);
+            audioFiles[i].Dispose();
         }
 
         #region Create thumbnail object and add to formdata
@@ -163,7 +168,11 @@ public class PublishAPI : MonoBehaviour
         form.AddField("priority", "");
         form.AddField("access_level", projectData.privacy);
         // Upload request.
-        if (hasId)
+        if (fileError != null)
+        {
+            Debug.Log(fileError);
+        }
+        else if (hasId)
         {
             using (UnityWebRequest webRequest = UnityWebRequest.Post(uploadUrl, form))
             {

@@ -74,8 +74,11 @@ public class PublishPopupHandler : MonoBehaviour
         inputTextProjectName.text = SessionHandler.Instance.ProjectDataName;
         inputTextDescription.text = SessionHandler.Instance.ProjectDescription;
         categoryDropdown.value = GetCategoryIndex(SessionHandler.Instance.ProjectCategory);
+        EditCategory();
         UpdateThumbnail();
-        EditProjectPrivacyPublic();
+        if (SessionHandler.Instance.ProjectPrivacy != "private") EditProjectPrivacyPublic();
+        togglePrivate.isOn = SessionHandler.Instance.ProjectPrivacy == "private";
+        togglePublic.isOn = !togglePrivate.isOn;
     }
 
     public void ActiveInfo(bool isActive)
@@ -140,6 +143,7 @@ public class PublishPopupHandler : MonoBehaviour
         byte[] newCapturedTextureRaw = System.IO.File.ReadAllBytes(url);
         thumbnail.LoadImage(newCapturedTextureRaw);
         yield return thumbnail;
+        Destroy(thumbnailRawImage.texture);
         thumbnailRawImage.texture = thumbnail;
         thumbnailRatio.aspectRatio = thumbnail.width / (float)thumbnail.height;
     }

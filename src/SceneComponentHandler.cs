@@ -160,7 +160,7 @@ public class SceneComponentHandler : MonoBehaviour
 
     public void OnUpdateViewPointY()
     {
-        var tempPointY = float.Parse(inputViewPointY.text);
+        float.TryParse(inputViewPointY.text, out float tempPointY);
         tempPointY = tempPointY >= 180 ? tempPointY - 360 : tempPointY;
         tempPointY = tempPointY <= -180 ? tempPointY + 360 : tempPointY;
         selectedRoom.roomRotation.y = tempPointY;

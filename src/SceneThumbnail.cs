@@ -54,7 +54,7 @@ public class SceneThumbnail : MonoBehaviour
 
     public void RefrestThumbnail()
     {
-        if (Path.GetExtension(sceneRoomComponent.roomTexture) == ".mp4")
+        if (Path.GetExtension(sceneRoomComponent.roomTexture).ToLower() == ".mp4")
         {
             icon_Vid.SetActive(true);
             StartCoroutine(GetVideoThumbnail());

@@ -101,11 +101,12 @@ public class SessionHandler : MonoBehaviour
             WriteSettingData();
         }
 
-        StreamReader reader = new StreamReader(path);
         // FromJsonOverwrite keeps the same asset and leaves fields absent from the JSON at their
         // current values.
-        JsonUtility.FromJsonOverwrite(reader.ReadToEnd(), currentSettingData);
-        reader.Close();
+        using (StreamReader reader = new StreamReader(path))
+        {
+            JsonUtility.FromJsonOverwrite(reader.ReadToEnd(), currentSettingData);
+        }
     }
 
     public void WriteSettingData()
@@ -119,9 +120,10 @@ public class SessionHandler : MonoBehaviour
 
     public void ReadProjectData()
     {
-        StreamReader reader = new StreamReader(StaticUrl.projectDataPath);
-        JsonUtility.FromJsonOverwrite(reader.ReadToEnd(), currentProjectData);
-        reader.Close();
+        using (StreamReader reader = new StreamReader(StaticUrl.projectDataPath))
+        {
+            JsonUtility.FromJsonOverwrite(reader.ReadToEnd(), currentProjectData);
+        }
 
         // Raised only after the overwrite, so listeners read the loaded values.
         OnReadProjectData.Raise();
@@ -145,9 +147,10 @@ public class SessionHandler : MonoBehaviour
 
     public void ReadVrData()
     {
-        StreamReader reader = new StreamReader(StaticUrl.vrDataPath);
-        JsonUtility.FromJsonOverwrite(reader.ReadToEnd(), currentVrData);
-        reader.Close();
+        using (StreamReader reader = new StreamReader(StaticUrl.vrDataPath))
+        {
+            JsonUtility.FromJsonOverwrite(reader.ReadToEnd(), currentVrData);
+        }
 
         VrDataHandler.Instance.SetScenarioNameList();
     }

@@ -54,7 +54,7 @@ public class SphereEditModeHandler : MonoBehaviour
     public void SetSphereTexture()
     {
         VrVideoHandler.Instance.StopVid();
-        if (Path.GetExtension(currentRoomComponent.roomTexture) == ".mp4")
+        if (Path.GetExtension(currentRoomComponent.roomTexture).ToLower() == ".mp4")
         {
             sphereRend.material.mainTexture = defaultTex;
 
@@ -76,7 +76,18 @@ public class SphereEditModeHandler : MonoBehaviour
 
         Texture2D tex = new Texture2D(4, 4, TextureFormat.ARGB32, false);
 
-        byte[] fileData = File.ReadAllBytes(path360);
+        byte[] fileData;
+        try
+        {
+            fileData = File.ReadAllBytes(path360);
+        }
+        catch (System.Exception e)
+        {
+            Debug.LogWarning(e.Message);
+            sphereRend.material.mainTexture = defaultTex;
+            ProcessNotifHandler.Instance.Done();
+            yield break;
+        }
         tex.LoadImage(fileData);
         yield return tex;
 

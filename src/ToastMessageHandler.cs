@@ -40,6 +40,7 @@ public class ToastMessageHandler : MonoBehaviour
 
     public void ActiveToastMessage(string message, bool isTrue)
     {
+        StopAllCoroutines();
         panel.SetActive(true);
         icon.SetActive(true);
 
@@ -61,6 +62,7 @@ public class ToastMessageHandler : MonoBehaviour
 
     public void ActiveToastMessage(Message message, bool isTrue)
     {
+        StopAllCoroutines();
         panel.SetActive(true);
         icon.SetActive(true);
 
@@ -83,6 +85,7 @@ public class ToastMessageHandler : MonoBehaviour
 
     public void ActiveToastMessage(string message)
     {
+        StopAllCoroutines();
         panel.SetActive(true);
         icon.SetActive(false);
 
@@ -93,6 +96,7 @@ public class ToastMessageHandler : MonoBehaviour
 
     public void ActiveToastMessageWithTime(string message, float time)
     {
+        StopAllCoroutines();
         panel.SetActive(true);
         icon.SetActive(false);
 

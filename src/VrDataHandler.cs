@@ -183,7 +183,7 @@ public class VrDataHandler : MonoBehaviour
             yield break;
         }
 
-        if (Path.GetExtension(path) == ".mp4")
+        if (Path.GetExtension(path).ToLower() == ".mp4")
         {
             Debug.Log("File is video : " + path);
             yield break;
@@ -217,6 +217,8 @@ public class VrDataHandler : MonoBehaviour
         Texture2D result = new Texture2D(targetX, targetY);
         result.ReadPixels(new Rect(0, 0, targetX, targetY), 0, 0);
         result.Apply();
+        RenderTexture.active = null;
+        Destroy(rt);
 
         return result;
     }

@@ -189,16 +189,17 @@ public class HotspotTests
         using (var server = new Server())
         {
             Play.Ffmpeg(Path.Combine(server.Videos, "abc123.mp4"), "-f lavfi -i testsrc=s=128x96:d=1 -pix_fmt yuv420p");
+            File.WriteAllText(Path.Combine(server.Videos, "bad.mp4"), "not a video");
             Environment.SetEnvironmentVariable("VIDEO_API_URL", server.Url);
             TwoScenes(1);
             Retype("HotspotObj", 3);
             Call("HotspotObj.ConfigurePopup");
-            foreach (string url in new[] { "https://example.com/abc123", "https://youtu.be/zzz", "https://www.youtube.com/watch?v=abc123" })
+            foreach (string url in new[] { "https://example.com/abc123", "https://youtu.be/zzz", "https://youtu.be/bad", "https://www.youtube.com/watch?v=abc123&t=10s" })
             {
                 Set(popup + "input_VideoUrl", url);
                 Call(popup + "OnVideoUrlFieldEdit");
                 if (url.Contains("example")) Assert.Equal("Youtube URL is invalid ", Shows("MessageHandler.messageText", popup + "input_VideoUrl"));
-                if (url.Contains("zzz")) Assert.Equal("Cannot load video false", Shows(popup + "configureVideo.message", popup + "buttonSave.interactable"));
+                if (url.Contains("zzz") || url.Contains("bad")) Assert.Equal("Cannot load video false", Shows(popup + "configureVideo.message", popup + "buttonSave.interactable"));
             }
             Assert.Equal(server.Url + "/videos/abc123.mp4, playing", Play.Show(popup + "configureVideo.videoPlayer"));
             Assert.Equal(" true 1.333333", Shows(popup + "configureVideo.message", popup + "buttonSave.interactable", popup + "configureVideo.aspectRatio.aspectRatio"));

@@ -81,10 +81,16 @@ public class ProjectTests
         Is("85x256", "SceneThumbnail#1.thumbnailRawImage");
         Is("shown", "SceneThumbnail#1.outline");
         Is("texture 100x300", "SphereEditModeHandler.sphereRend");
+        File.Delete(Path.Combine(images, "1.png"));
+        Call("SceneThumbnail#0.SelectScenario");
+        Is("hidden texture 4x4", "ProcessNotifHandler.overlay", "SphereEditModeHandler.sphereRend");
 
         Play.AddScene(Video());
         Is("320x160", "SceneThumbnail#2.thumbnailRawImage");
         Is(Path.Combine(images, "1.mp4") + ", playing", "VrVideoHandler.vidPlayer");
+        Play.AddScene(Video("walk.MP4"));
+        Is("320x160 shown", "SceneThumbnail#3.thumbnailRawImage", "SceneThumbnail#3.icon_Vid");
+        Assert.EndsWith(".MP4, playing", Play.Show("VrVideoHandler.vidPlayer"));
     }
 
     [Fact]
@@ -230,7 +236,7 @@ public class ProjectTests
 
     static float Number(string path) => float.Parse(Play.Show(path), CultureInfo.InvariantCulture);
 
-    static string Video() => Play.Ffmpeg(Path.Combine(Play.Folder("media"), "walk.mp4"), "-f lavfi -i testsrc=s=320x160:d=1 -pix_fmt yuv420p");
+    static string Video(string name = "walk.mp4") => Play.Ffmpeg(Path.Combine(Play.Folder("media"), name), "-f lavfi -i testsrc=s=320x160:d=1 -pix_fmt yuv420p");
 
     static string WriteProject(string title, params string[] rooms)
     {

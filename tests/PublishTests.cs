@@ -18,7 +18,7 @@ public class PublishTests
         string project = Play.NewProject();
         Play.Do("call PublishPopupHandler.OpenPopup");
         Assert.Equal("shown", Play.Show("PublishPopupHandler.publishPopup"));
-        Assert.Equal("Tour", Play.Show("PublishPopupHandler.inputTextProjectName"));
+        Assert.Equal("Tour Education", Play.Show("PublishPopupHandler.inputTextProjectName") + " " + Play.Show("SessionHandler.ProjectCategory"));
         Play.Do("set PublishPopupHandler.inputTextProjectName Old Town");
         Play.Do("call PublishPopupHandler.EditProjectDataName");
         Assert.Equal("Old Town", Play.Show("MainHandler.text_EditModeHeader"));
@@ -40,6 +40,7 @@ public class PublishTests
         Play.Do("call PublishPopupHandler.OpenPopup");
         Assert.Equal("Streets at dawn", Play.Show("PublishPopupHandler.inputTextDescription"));
         Assert.Equal("0 Education, 1 Tourism, [2 Property], 3 Culture", Play.Show("PublishPopupHandler.categoryDropdown"));
+        Assert.Equal("private true false", string.Join(" ", new[] { "SessionHandler.ProjectPrivacy", "PublishPopupHandler.togglePrivate", "PublishPopupHandler.togglePublic" }.Select(Play.Show)));
     }
 
     [Fact]

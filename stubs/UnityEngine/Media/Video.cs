@@ -22,6 +22,9 @@ namespace UnityEngine.Video
         public Texture texture => m_Texture;
         public ulong frameCount => 0;
 
+        public delegate void ErrorEventHandler(VideoPlayer source, string message);
+        public event ErrorEventHandler errorReceived;
+
         public void EnableAudioTrack(ushort trackIndex, bool enabled) { }
         public void SetTargetAudioSource(ushort trackIndex, AudioSource source) { }
 
@@ -36,7 +39,11 @@ namespace UnityEngine.Video
             {
                 string[] size = process.StandardOutput.ReadToEnd().Trim().Split('x');
                 process.WaitForExit();
-                if (process.ExitCode != 0 || size.Length != 2) return;
+                if (process.ExitCode != 0 || size.Length != 2)
+                {
+                    errorReceived?.Invoke(this, "Cannot read " + url);
+                    return;
+                }
                 m_Texture = new Texture2D(int.Parse(size[0]), int.Parse(size[1])) { name = url };
                 m_IsPrepared = true;
             }
