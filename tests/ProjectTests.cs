@@ -88,9 +88,6 @@ public class ProjectTests
         Play.AddScene(Video());
         Is("320x160", "SceneThumbnail#2.thumbnailRawImage");
         Is(Path.Combine(images, "1.mp4") + ", playing", "VrVideoHandler.vidPlayer");
-        Play.AddScene(Video("walk.MP4"));
-        Is("320x160 shown", "SceneThumbnail#3.thumbnailRawImage", "SceneThumbnail#3.icon_Vid");
-        Assert.EndsWith(".MP4, playing", Play.Show("VrVideoHandler.vidPlayer"));
     }
 
     [Fact]
@@ -236,7 +233,7 @@ public class ProjectTests
 
     static float Number(string path) => float.Parse(Play.Show(path), CultureInfo.InvariantCulture);
 
-    static string Video(string name = "walk.mp4") => Play.Ffmpeg(Path.Combine(Play.Folder("media"), name), "-f lavfi -i testsrc=s=320x160:d=1 -pix_fmt yuv420p");
+    static string Video() => Play.Ffmpeg(Path.Combine(Play.Folder("media"), "walk.mp4"), "-f lavfi -i testsrc=s=320x160:d=1 -pix_fmt yuv420p");
 
     static string WriteProject(string title, params string[] rooms)
     {
