@@ -76,9 +76,10 @@ public class PublishPopupHandler : MonoBehaviour
         categoryDropdown.value = GetCategoryIndex(SessionHandler.Instance.ProjectCategory);
         EditCategory();
         UpdateThumbnail();
-        if (SessionHandler.Instance.ProjectPrivacy != "private") EditProjectPrivacyPublic();
-        togglePrivate.isOn = SessionHandler.Instance.ProjectPrivacy == "private";
-        togglePublic.isOn = !togglePrivate.isOn;
+        bool isPrivate = SessionHandler.Instance.ProjectPrivacy == "private";
+        if (!isPrivate) EditProjectPrivacyPublic();
+        togglePrivate.isOn = isPrivate;
+        togglePublic.isOn = !isPrivate;
     }
 
     public void ActiveInfo(bool isActive)
