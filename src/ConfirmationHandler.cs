@@ -60,9 +60,9 @@ public class ConfirmationHandler : PanelObject
     {
         TextGenerator textGen = new TextGenerator();
         Vector2 sizeData = new Vector2(messageText.rectTransform.rect.size.x, messageText.rectTransform.rect.size.y);
-        TextGenerationSettings nAlertTextGenerationSetting = messageText.GetGenerationSettings(sizeData);
+        TextGenerationSettings settings = messageText.GetGenerationSettings(sizeData);
 
-        return Mathf.Floor(textGen.GetPreferredHeight(s, nAlertTextGenerationSetting));
+        return Mathf.Floor(textGen.GetPreferredHeight(s, settings));
     }
 
     public void Yes()

@@ -145,7 +145,7 @@ public class HotspotObj : MonoBehaviour
     {
         // Define "On Click" type
         dropdownClickType.ClearOptions();
-        dropdownClickType.AddOptions(GetDataSourceTypes());
+        dropdownClickType.AddOptions(GetHotspotTypeNames());
         dropdownClickType.value = (int)type;
 
         // Define "On Click" navigation
@@ -157,19 +157,19 @@ public class HotspotObj : MonoBehaviour
         }
     }
 
-    List<string> GetDataSourceTypes()
+    List<string> GetHotspotTypeNames()
     {
         List<string> names = new List<string>();
         List<HotspotType> values = System.Enum.GetValues(typeof(HotspotType)).Cast<HotspotType>().ToList();
         for (int i = 0; i < values.Count; i++)
         {
-            names.Add(GetDataSourceTypes(values[i]));
+            names.Add(GetHotspotTypeName(values[i]));
         }
 
         return names;
     }
 
-    string GetDataSourceTypes(HotspotType type)
+    string GetHotspotTypeName(HotspotType type)
     {
         return System.Text.RegularExpressions.Regex.Replace(System.Text.RegularExpressions.Regex.Replace(System.Enum.GetName(typeof(HotspotType), type), "(\\P{Ll})(\\P{Ll}\\p{Ll})", "$1 $2"), "(\\p{Ll})(\\P{Ll})", "$1 $2");
     }
@@ -278,12 +278,12 @@ public class HotspotObj : MonoBehaviour
             if (title.Length > 25)
                 title = title.Substring(0, 20) + "...";
 
-            textName.text = title + " (" + GetDataSourceTypes(type) + ")";
+            textName.text = title + " (" + GetHotspotTypeName(type) + ")";
         }
         else
         {
             // Set Text = Type
-            textName.text = GetDataSourceTypes(type);
+            textName.text = GetHotspotTypeName(type);
         }
     }
 

@@ -13,8 +13,8 @@ public class LoginAPI : MonoBehaviour
 
     IEnumerator LoginCoroutine(WWWForm form, Action<string, bool> eventDone = null)
     {
-        var ProcessNotifHandles = ProcessNotifHandler.Instance;
-        ProcessNotifHandles.ActivePanel("Login");
+        var processNotifHandler = ProcessNotifHandler.Instance;
+        processNotifHandler.ActivePanel("Login");
 
         bool isSuccess = false;
         var url = StaticUrl.serverUrl + "/api/v1/auth/login";
@@ -39,6 +39,6 @@ public class LoginAPI : MonoBehaviour
 
             if (eventDone != null) eventDone(responseText, isSuccess);
         }
-        ProcessNotifHandles.Done();
+        processNotifHandler.Done();
     }
 }

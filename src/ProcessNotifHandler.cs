@@ -51,8 +51,8 @@ public class ProcessNotifHandler : PanelObject
         TextGenerator tg = new TextGenerator();
         // The measurement uses the text's current rect size, so the wrapping matches what the Text
         // component will show.
-        Vector2 buttonTextVector2 = new Vector2(messageText.rectTransform.rect.size.x, messageText.rectTransform.rect.size.y);
-        TextGenerationSettings settings = messageText.GetGenerationSettings(buttonTextVector2);
+        Vector2 textArea = new Vector2(messageText.rectTransform.rect.size.x, messageText.rectTransform.rect.size.y);
+        TextGenerationSettings settings = messageText.GetGenerationSettings(textArea);
 
         float result = tg.GetPreferredHeight(s, settings);
         // Both heights are floored, so a message measuring 40.3 against a row of 20.1 counts as

@@ -141,8 +141,8 @@ public class PublishPopupHandler : MonoBehaviour
     {
         thumbnailRawImage.gameObject.SetActive(true);
         Texture2D thumbnail = new Texture2D(4, 4, TextureFormat.RGBA32, false);
-        byte[] newCapturedTextureRaw = System.IO.File.ReadAllBytes(url);
-        thumbnail.LoadImage(newCapturedTextureRaw);
+        byte[] fileData = System.IO.File.ReadAllBytes(url);
+        thumbnail.LoadImage(fileData);
         yield return thumbnail;
         Destroy(thumbnailRawImage.texture);
         thumbnailRawImage.texture = thumbnail;

@@ -13,8 +13,8 @@ public class RegisterAPI : MonoBehaviour
 
     IEnumerator RegisterCoroutine(WWWForm form, Action<string, bool> eventDone = null)
     {
-        var ProcessNotifHandles = ProcessNotifHandler.Instance;
-        ProcessNotifHandles.ActivePanel("Register");
+        var processNotifHandler = ProcessNotifHandler.Instance;
+        processNotifHandler.ActivePanel("Register");
 
         bool isSuccess = false;
         var url = StaticUrl.serverUrl + "/api/v1/auth/register";
@@ -38,6 +38,6 @@ public class RegisterAPI : MonoBehaviour
 
             if (eventDone != null) eventDone(responseText, isSuccess);
         }
-        ProcessNotifHandles.Done();
+        processNotifHandler.Done();
     }
 }

@@ -233,15 +233,14 @@ public class SceneComponentHandler : MonoBehaviour
 
     public void RemoveAudio(string fileName)
     {
-        var tempListAudio = selectedRoom.roomAudio.Find(result => result.url == fileName);
-        selectedRoom.roomAudio.Remove(tempListAudio);
+        var tempAudio = selectedRoom.roomAudio.Find(result => result.url == fileName);
+        selectedRoom.roomAudio.Remove(tempAudio);
         SetAudioComponent();
     }
 
     void AddAudioDone(string fileName)
     {
-        var tempListAudio = selectedRoom.roomAudio.Exists(result => result.url == fileName);
-        if (tempListAudio)
+        if (selectedRoom.roomAudio.Exists(result => result.url == fileName))
         {
             MessageHandler.Instance.ActivePanel("Audio already exist!");
             return;

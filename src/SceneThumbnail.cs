@@ -39,8 +39,8 @@ public class SceneThumbnail : MonoBehaviour
         }
 
         Texture2D tex = new Texture2D(4, 4, TextureFormat.RGBA32, false);
-        byte[] newCapturedTextureRaw = File.ReadAllBytes(thumbnailUrl);
-        tex.LoadImage(newCapturedTextureRaw);
+        byte[] fileData = File.ReadAllBytes(thumbnailUrl);
+        tex.LoadImage(fileData);
         yield return tex;
         thumbnailRawImage.texture = tex;
         thumbnailRatio.aspectRatio = tex.width / (float)tex.height;

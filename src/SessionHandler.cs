@@ -242,24 +242,24 @@ public class SessionHandler : MonoBehaviour
         currentProjectData.projectTitle = name;
     }
 
-    public void EditProjectDescription(string name)
+    public void EditProjectDescription(string description)
     {
-        currentProjectData.description = name;
+        currentProjectData.description = description;
     }
 
-    public void EditProjectCategory(string name)
+    public void EditProjectCategory(string category)
     {
-        currentProjectData.category = name;
+        currentProjectData.category = category;
     }
 
-    public void EditProjectThumbnail(string name)
+    public void EditProjectThumbnail(string thumbnail)
     {
-        currentProjectData.thumbnail = name;
+        currentProjectData.thumbnail = thumbnail;
     }
 
-    public void EditProjectPrivacy(string name)
+    public void EditProjectPrivacy(string privacy)
     {
-        currentProjectData.privacy = name;
+        currentProjectData.privacy = privacy;
     }
 
     /// <summary>

@@ -21,10 +21,10 @@ public class VideoAPI : MonoBehaviour
 
     public void GetVideoId(VrData.VideoSlide videoSlide, Action<VrData.VideoSlide, string, bool> eventDone)
     {
-        StartCoroutine(PlayCoroutine(videoSlide, eventDone));
+        StartCoroutine(GetVideoIdCoroutine(videoSlide, eventDone));
     }
 
-    IEnumerator PlayCoroutine(VrData.VideoSlide videoSlide, Action<VrData.VideoSlide, string, bool> eventDone = null)
+    IEnumerator GetVideoIdCoroutine(VrData.VideoSlide videoSlide, Action<VrData.VideoSlide, string, bool> eventDone = null)
     {
         bool isSuccess = false;
         var url = videoApiUrl + "/v1/video/?url=" + videoSlide.videoURL;

@@ -43,9 +43,9 @@ public class VrVideoHandler : MonoBehaviour
 
     void CheckOver()
     {
-        long o = vidPlayer.frame;
-        long t = System.Convert.ToInt64(vidPlayer.frameCount);
-        if (o < t)
+        long frame = vidPlayer.frame;
+        long frameCount = System.Convert.ToInt64(vidPlayer.frameCount);
+        if (frame < frameCount)
         {
             print("VIDEO IS PLAYING");
         }
