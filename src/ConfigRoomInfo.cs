@@ -80,9 +80,7 @@ public class ConfigRoomInfo : MonoBehaviour
 
         float line = GetMessageRectHeight(textInfo, "");
 
-        int height_ = Mathf.RoundToInt(height / line);
-
-        int lineCount = height_;
+        int lineCount = Mathf.RoundToInt(height / line);
 
         textInfoRect.sizeDelta = new Vector2(textInfoRect.sizeDelta.x, defaultContentRectHeigth * lineCount);
 

@@ -97,12 +97,12 @@ public class HotspotComponentHandler : MonoBehaviour
     private Vector3 GetButtonRotationByCamera()
     {
         float rotationX = camTransform.eulerAngles.x - selectedRoom.roomRotation.x;
-        rotationX = (rotationX >= 180) ? (rotationX -= 360) : rotationX;
-        rotationX = (rotationX <= -180) ? (rotationX += 360) : rotationX;
+        rotationX = (rotationX >= 180) ? rotationX - 360 : rotationX;
+        rotationX = (rotationX <= -180) ? rotationX + 360 : rotationX;
 
         float rotationY = playerTransform.eulerAngles.y - selectedRoom.roomRotation.y;
-        rotationY = (rotationY >= 180) ? (rotationY -= 360) : rotationY;
-        rotationY = (rotationY <= -180) ? (rotationY += 360) : rotationY;
+        rotationY = (rotationY >= 180) ? rotationY - 360 : rotationY;
+        rotationY = (rotationY <= -180) ? rotationY + 360 : rotationY;
 
         return new Vector3(rotationX, rotationY, 0);
     }

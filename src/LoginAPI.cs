@@ -7,8 +7,7 @@ public class LoginAPI : MonoBehaviour
 {
     public void Login(WWWForm formData, Action<string, bool> eventDone)
     {
-        var form = formData;
-        StartCoroutine(LoginCoroutine(form, eventDone));
+        StartCoroutine(LoginCoroutine(formData, eventDone));
     }
 
     IEnumerator LoginCoroutine(WWWForm form, Action<string, bool> eventDone = null)

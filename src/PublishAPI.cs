@@ -79,8 +79,7 @@ public class PublishAPI : MonoBehaviour
                 var slide = popup[j].content.slides;
                 for (int k = 0; k < slide.Count; k++)
                 {
-                    string popupSlide = slide[k].imgUrl;
-                    imagesPath.Add(popupSlide);
+                    imagesPath.Add(slide[k].imgUrl);
                 }
             }
         }

@@ -7,8 +7,7 @@ public class RegisterAPI : MonoBehaviour
 {
     public void Register(WWWForm formData, Action<string, bool> eventDone)
     {
-        var form = formData;
-        StartCoroutine(RegisterCoroutine(form, eventDone));
+        StartCoroutine(RegisterCoroutine(formData, eventDone));
     }
 
     IEnumerator RegisterCoroutine(WWWForm form, Action<string, bool> eventDone = null)

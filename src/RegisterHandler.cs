@@ -81,7 +81,7 @@ public class RegisterHandler : PanelObject
         {
             try
             {
-                Message msg = JsonUtility.FromJson<Message>(rawData); ;
+                Message msg = JsonUtility.FromJson<Message>(rawData);
                 if (string.IsNullOrEmpty(rawData))
                 {
                     ToastMessageHandler.Instance.ActiveToastMessage("Connection failed", false);

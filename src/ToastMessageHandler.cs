@@ -121,7 +121,7 @@ public class ToastMessageHandler : MonoBehaviour
     public float GetMessageRectWidth(string s)
     {
         TextGenerator textGenerator = new TextGenerator();
-        Vector2 vectorMax = new Vector2((messageText).rectTransform.rect.size.x, messageText.rectTransform.rect.size.y);
+        Vector2 vectorMax = new Vector2(messageText.rectTransform.rect.size.x, messageText.rectTransform.rect.size.y);
 
         TextGenerationSettings generationSettings = messageText.GetGenerationSettings(vectorMax);
         return Mathf.Floor(textGenerator.GetPreferredWidth(s, generationSettings));

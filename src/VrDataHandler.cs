@@ -292,11 +292,11 @@ public class VrDataHandler : MonoBehaviour
         double ratio;
         if (originalWidth > originalHeight)
         {
-            ratio = (double)maxPixels / (double)originalWidth;
+            ratio = (double)maxPixels / originalWidth;
         }
         else
         {
-            ratio = (double)maxPixels / (double)originalHeight;
+            ratio = (double)maxPixels / originalHeight;
         }
         Vector2 finalSize = new Vector2((int)(originalWidth * ratio), (int)(originalHeight * ratio));
 
