@@ -15,8 +15,6 @@ public class HotspotTests
         for (int i = 0; i < hotspots; i++) Call("HotspotComponentHandler.AddNewHotspot");
     }
 
-    static string Shows(params string[] paths) => string.Join(" ", Array.ConvertAll(paths, Play.Show));
-
     static void Call(string method) => Play.Do("call " + method);
 
     static void Set(string field, object value) => Play.Do($"set {field} {value}");
@@ -47,7 +45,7 @@ public class HotspotTests
         ViewPoint(30);
         Drag(-100, -100, 1);
         Call("HotspotComponentHandler.AddNewHotspot");
-        Assert.Equal("-10 -20 New Room (Navigation) [0 New Room], 1 New Room (2)", Shows("HotspotObj.inputRotationX", "HotspotObj.inputRotationY", "HotspotObj.textName", "HotspotObj.dropdownClickNavigation"));
+        Assert.Equal("-10 -20 New Room (Navigation) [0 New Room], 1 New Room (2)", Play.Shows("HotspotObj.inputRotationX", "HotspotObj.inputRotationY", "HotspotObj.textName", "HotspotObj.dropdownClickNavigation"));
         string world(string target) => Play.Show(target + ".transform").Split('w')[1];
         Assert.Equal(world("Camera"), world("HotspotButton"));
         Set("HotspotObj.dropdownClickNavigation", 1);
@@ -55,14 +53,14 @@ public class HotspotTests
         Assert.Equal("1", Play.Show(Room + "roomButton.0.roomTargetIndex"));
 
         Call("HotspotComponentHandler.AddNewHotspot");
-        Assert.Equal("hidden shown", Shows("HotspotButton#0.outline", "HotspotButton#1.outline"));
+        Assert.Equal("hidden shown", Play.Shows("HotspotButton#0.outline", "HotspotButton#1.outline"));
         Call("HotspotButton#0.OnSelectHotspotButton");
-        Assert.Equal("shown hidden", Shows("HotspotButton#0.outline", "HotspotButton#1.outline"));
+        Assert.Equal("shown hidden", Play.Shows("HotspotButton#0.outline", "HotspotButton#1.outline"));
 
         Call("HotspotObj#1.ConfirmDeleteHotspot");
-        Assert.Equal("Delete hotspot? Yes", Shows("ConfirmationHandler.messageText", "ConfirmationHandler.noText"));
+        Assert.Equal("Delete hotspot? Yes", Play.Shows("ConfirmationHandler.messageText", "ConfirmationHandler.noText"));
         Call("ConfirmationHandler.No");
-        Assert.StartsWith("1 Exception", Shows(Room + "roomButton.Count", "HotspotButton#1"));
+        Assert.StartsWith("1 Exception", Play.Shows(Room + "roomButton.Count", "HotspotButton#1"));
         Call("SceneThumbnail#0.SelectScenario");
         Assert.StartsWith("Exception", Play.Show("HotspotObj"));
     }
@@ -96,7 +94,7 @@ public class HotspotTests
         foreach (int type in new[] { 1, 2, 3, 0 })
         {
             Retype("HotspotObj", type);
-            Assert.Equal(string.Join(" ", Array.ConvertAll(lists, l => l == lists[type] ? 1 : 0)), Shows(Array.ConvertAll(lists, l => Room + l + ".Count")));
+            Assert.Equal(string.Join(" ", Array.ConvertAll(lists, l => l == lists[type] ? 1 : 0)), Play.Shows(Array.ConvertAll(lists, l => Room + l + ".Count")));
             Assert.Contains("\"y\":45.0", Play.Show(Room + lists[type] + ".0"));
             Assert.Equal(titles[type], Play.Show("HotspotObj.textName"));
             Assert.StartsWith("sprite img" + (type + 1), Play.Show("HotspotButton.image"));
@@ -108,7 +106,7 @@ public class HotspotTests
         Call("HotspotComponentHandler.AddNewHotspot");
         Call("SceneThumbnail#1.SelectScenario");
         Retype("HotspotObj#0", 2);
-        Assert.Equal("0 1 1 Text Popup", Shows(Room + "roomButton.Count", Room + "roomInfo.Count", Room + "imageSlidePopup.Count", "HotspotObj#1.textName"));
+        Assert.Equal("0 1 1 Text Popup", Play.Shows(Room + "roomButton.Count", Room + "roomInfo.Count", Room + "imageSlidePopup.Count", "HotspotObj#1.textName"));
     }
 
     [Fact]
@@ -116,7 +114,7 @@ public class HotspotTests
     {
         TwoScenes(2);
         Call("HotspotButton#1.OnButtonStartDrag");
-        Assert.Equal("shown 54", Shows("MainManager.degreeGuide", "DegreeGuide.transform.childCount"));
+        Assert.Equal("shown 54", Play.Shows("MainManager.degreeGuide", "DegreeGuide.transform.childCount"));
         Play.Do("mouse 960 1020");
         Call("HotspotButton#1.OnButtonDrag");
         Assert.Equal(-30, Math.Round(double.Parse(Play.Show("HotspotObj#1.inputRotationX")), 2));
@@ -139,7 +137,7 @@ public class HotspotTests
         Set(popup + "input_Title", "Lobby");
         Set(popup + "input_Info", new string('a', 200));
         Call(popup + "OnTextFieldEdit");
-        Assert.StartsWith("Lobby size (600.00, 140.00)", Shows(popup + "configureRoomInfo.textTitle", popup + "configureRoomInfo.canvasInfo.transform"));
+        Assert.StartsWith("Lobby size (600.00, 140.00)", Play.Shows(popup + "configureRoomInfo.textTitle", popup + "configureRoomInfo.canvasInfo.transform"));
         Call(popup + "CloseConfigure");
         Assert.Equal("null", Play.Show(Room + "roomInfo.0.title"));
 
@@ -147,7 +145,7 @@ public class HotspotTests
         Set(popup + "input_Title", "Lobby");
         Set(popup + "input_Info", "Welcome");
         Call(popup + "OnSave");
-        Assert.Equal("hidden Lobby Welcome Lobby (Text Popup)", Shows(popup + "configureTextPopup", Room + "roomInfo.0.title", Room + "roomInfo.0.info", "HotspotObj.textName"));
+        Assert.Equal("hidden Lobby Welcome Lobby (Text Popup)", Play.Shows(popup + "configureTextPopup", Room + "roomInfo.0.title", Room + "roomInfo.0.info", "HotspotObj.textName"));
     }
 
     [Fact]
@@ -162,24 +160,24 @@ public class HotspotTests
         Play.Choose(big, "call ConfigImagePopup.AddImage");
         Assert.Equal("Max file size is 1MB", Play.Show("MessageHandler.messageText"));
         Play.Choose(Play.Image("my pic.png", 40, 20), "call ConfigImagePopup.AddImage");
-        Assert.Equal("mypic.png 40x20", Shows(popup + "input_ImageUrl", preview + "image"));
+        Assert.Equal("mypic.png 40x20", Play.Shows(popup + "input_ImageUrl", preview + "image"));
         Set(popup + "input_Caption", new string('c', 100));
         Call(popup + "OnCaptionFieldEdit");
         Set(popup + "input_Title", "Gallery");
         Call(popup + "OnTitleFieldEdit");
-        Assert.StartsWith("Gallery size (520.00, 34.00)", Shows(preview + "title", preview + "caption.rectTransform"));
+        Assert.StartsWith("Gallery size (520.00, 34.00)", Play.Shows(preview + "title", preview + "caption.rectTransform"));
 
         Call(popup + "AddNewSlide");
         Call(popup + "AddNewSlide");
-        Assert.Equal("3 shown hidden shown", Shows("SlideNumber#2.text", "SlideNumber#2.background", preview + "buttonNext", preview + "buttonPrev"));
+        Assert.Equal("3 shown hidden shown", Play.Shows("SlideNumber#2.text", "SlideNumber#2.background", preview + "buttonNext", preview + "buttonPrev"));
         Call("SlideNumber#1.OnClickInvoke");
-        Assert.Equal("shown shown", Shows(preview + "buttonNext", preview + "buttonPrev"));
+        Assert.Equal("shown shown", Play.Shows(preview + "buttonNext", preview + "buttonPrev"));
         for (int i = 0; i < 3; i++) Call(popup + "DeleteCurrentSlide");
-        Assert.StartsWith("1 Exception", Shows("SlideNumber.text", "SlideNumber#1"));
+        Assert.StartsWith("1 Exception", Play.Shows("SlideNumber.text", "SlideNumber#1"));
 
         Assert.Equal("[]", Play.Show(Room + "imageSlidePopup.0.content.slides"));
         Call(popup + "OnSave");
-        Assert.Equal("Gallery 1 Gallery (Image Popup)", Shows(Room + "imageSlidePopup.0.content.title", Room + "imageSlidePopup.0.content.slides.Count", "HotspotObj.textName"));
+        Assert.Equal("Gallery 1 Gallery (Image Popup)", Play.Shows(Room + "imageSlidePopup.0.content.title", Room + "imageSlidePopup.0.content.slides.Count", "HotspotObj.textName"));
     }
 
     [Fact]
@@ -198,11 +196,11 @@ public class HotspotTests
             {
                 Set(popup + "input_VideoUrl", url);
                 Call(popup + "OnVideoUrlFieldEdit");
-                if (url.Contains("example")) Assert.Equal("Youtube URL is invalid ", Shows("MessageHandler.messageText", popup + "input_VideoUrl"));
-                if (url.Contains("zzz") || url.Contains("bad")) Assert.Equal("Cannot load video false", Shows(popup + "configureVideo.message", popup + "buttonSave.interactable"));
+                if (url.Contains("example")) Assert.Equal("Youtube URL is invalid ", Play.Shows("MessageHandler.messageText", popup + "input_VideoUrl"));
+                if (url.Contains("zzz") || url.Contains("bad")) Assert.Equal("Cannot load video false", Play.Shows(popup + "configureVideo.message", popup + "buttonSave.interactable"));
             }
             Assert.Equal(server.Url + "/videos/abc123.mp4, playing", Play.Show(popup + "configureVideo.videoPlayer"));
-            Assert.Equal(" true 1.333333", Shows(popup + "configureVideo.message", popup + "buttonSave.interactable", popup + "configureVideo.aspectRatio.aspectRatio"));
+            Assert.Equal(" true 1.333333", Play.Shows(popup + "configureVideo.message", popup + "buttonSave.interactable", popup + "configureVideo.aspectRatio.aspectRatio"));
             Call(popup + "OnSave");
             Assert.Equal("abc123", Play.Show(Room + "videoSlidePopup.0.content.slides.0.videoId"));
         }
@@ -225,21 +223,21 @@ public class HotspotTests
         string editRect = Play.Show("Camera.rect");
 
         Call("MainManager.PreviewProject");
-        Assert.Equal("shown hidden {\"x\":0.0,\"y\":0.0,\"width\":1.0,\"height\":1.0}", Shows("PreviewHandler.overlay", "MainHandler.overlay", "Camera.rect"));
+        Assert.Equal("shown hidden {\"x\":0.0,\"y\":0.0,\"width\":1.0,\"height\":1.0}", Play.Shows("PreviewHandler.overlay", "MainHandler.overlay", "Camera.rect"));
         Call("HotspotButton.OnSelectHotspotButton");
         Call(button + "OnSelectHotspotButton");
-        Assert.Equal("shown hidden", Shows(button + "configureRoomInfo.canvasInfo", button + "canvasButton"));
+        Assert.Equal("shown hidden", Play.Shows(button + "configureRoomInfo.canvasInfo", button + "canvasButton"));
         Call(button + "ClosePopUp configureRoomInfo.canvasInfo");
-        Assert.Equal("hidden shown", Shows(button + "configureRoomInfo.canvasInfo", button + "canvasButton"));
+        Assert.Equal("hidden shown", Play.Shows(button + "configureRoomInfo.canvasInfo", button + "canvasButton"));
 
         Call(button + "OnSelectHotspotButton");
         Call("HotspotButton#0.OnSelectHotspotButton");
-        Assert.Equal("New Room [mp3 (1.0 s), playing]", Shows(Room + "roomName", "SceneComponentHandler.audioSourceList"));
+        Assert.Equal("New Room [mp3 (1.0 s), playing]", Play.Shows(Room + "roomName", "SceneComponentHandler.audioSourceList"));
         Call("HotspotButton.OnSelectHotspotButton");
-        Assert.Equal("shown shown", Shows("HotspotButton#0.canvasButton", button + "canvasButton"));
+        Assert.Equal("shown shown", Play.Shows("HotspotButton#0.canvasButton", button + "canvasButton"));
 
         Play.Do("key Escape");
-        Assert.Equal("shown [no clip] " + editRect, Shows("MainHandler.overlay", "SceneComponentHandler.audioSourceList", "Camera.rect"));
+        Assert.Equal("shown [no clip] " + editRect, Play.Shows("MainHandler.overlay", "SceneComponentHandler.audioSourceList", "Camera.rect"));
     }
 
     [Fact]

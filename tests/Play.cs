@@ -34,6 +34,7 @@ public static class Play
     public static string Do(string command) => Player.Execute(command);
 
     public static string Show(string path) => Player.Execute("show " + path);
+    public static string Shows(params string[] paths) => string.Join(" ", Array.ConvertAll(paths, Show));
 
     public static string Choose(string answer, string command)
     {

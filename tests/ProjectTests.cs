@@ -225,7 +225,7 @@ public class ProjectTests
         Assert.Equal(new[] { "1", "0", "2" }, new[] { 0, 1, 2 }.Select(i => Play.Show("SessionHandler.VrDataRoomList.0.roomButton." + i + ".roomTargetIndex")));
     }
 
-    static void Is(string expected, params string[] paths) => Assert.Equal(expected, string.Join(" ", paths.Select(Play.Show)));
+    static void Is(string expected, params string[] paths) => Assert.Equal(expected, Play.Shows(paths));
 
     static void Call(string method) => Play.Do("call " + method);
 

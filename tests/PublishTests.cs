@@ -40,7 +40,7 @@ public class PublishTests
         Play.Do("call PublishPopupHandler.OpenPopup");
         Assert.Equal("Streets at dawn", Play.Show("PublishPopupHandler.inputTextDescription"));
         Assert.Equal("0 Education, 1 Tourism, [2 Property], 3 Culture", Play.Show("PublishPopupHandler.categoryDropdown"));
-        Assert.Equal("private true false", string.Join(" ", new[] { "SessionHandler.ProjectPrivacy", "PublishPopupHandler.togglePrivate", "PublishPopupHandler.togglePublic" }.Select(Play.Show)));
+        Assert.Equal("private true false", Play.Shows("SessionHandler.ProjectPrivacy", "PublishPopupHandler.togglePrivate", "PublishPopupHandler.togglePublic"));
     }
 
     [Fact]
